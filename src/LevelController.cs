@@ -270,8 +270,7 @@ public class LevelController : MonoBehaviourBase {
 		// brake be held.
 		EventTrigger.Entry entry = new EventTrigger.Entry();
 		EventTrigger.TriggerEvent triggerEvent = new EventTrigger.TriggerEvent();
-		UnityEngine.Events.UnityAction<BaseEventData> down = new UnityEngine.Events.UnityAction<BaseEventData>(OnBrakeButtonDown);
-		triggerEvent.AddListener(down);
+		triggerEvent.AddListener(OnBrakeButtonDown);
 		entry.eventID = EventTriggerType.PointerDown;
 		entry.callback = triggerEvent;
 		trigger.triggers.Add(entry);
@@ -279,8 +278,7 @@ public class LevelController : MonoBehaviourBase {
 		
 		entry = new EventTrigger.Entry();
 		triggerEvent = new EventTrigger.TriggerEvent();
-		UnityEngine.Events.UnityAction<BaseEventData> up = new UnityEngine.Events.UnityAction<BaseEventData>(OnBrakeButtonUp);
-		triggerEvent.AddListener(up);
+		triggerEvent.AddListener(OnBrakeButtonUp);
 		entry.eventID = EventTriggerType.PointerUp;
 		entry.callback = triggerEvent;
 		trigger.triggers.Add(entry);
@@ -300,8 +298,7 @@ public class LevelController : MonoBehaviourBase {
 		
 		EventTrigger.Entry entry = new EventTrigger.Entry();
 		EventTrigger.TriggerEvent triggerEvent = new EventTrigger.TriggerEvent();
-		UnityEngine.Events.UnityAction<BaseEventData> down = new UnityEngine.Events.UnityAction<BaseEventData>(OnThrottleButtonDown);
-		triggerEvent.AddListener(down);
+		triggerEvent.AddListener(OnThrottleButtonDown);
 		entry.eventID = EventTriggerType.PointerDown;
 		entry.callback = triggerEvent;
 		trigger.triggers.Add(entry);
@@ -309,8 +306,7 @@ public class LevelController : MonoBehaviourBase {
 		
 		entry = new EventTrigger.Entry();
 		triggerEvent = new EventTrigger.TriggerEvent();
-		UnityEngine.Events.UnityAction<BaseEventData> up = new UnityEngine.Events.UnityAction<BaseEventData>(OnThrottleButtonUp);
-		triggerEvent.AddListener(up);
+		triggerEvent.AddListener(OnThrottleButtonUp);
 		entry.eventID = EventTriggerType.PointerUp;
 		entry.callback = triggerEvent;
 		trigger.triggers.Add(entry);
