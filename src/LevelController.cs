@@ -428,9 +428,7 @@ public class LevelController : MonoBehaviourBase {
 	// Using this now for both success or failure of the level
 	public void GameOver(bool isFailed) {
 
-		// The saved ShowInterstitialAd flag is read and then reset to 0, but the interstitial is
-		// shown either way.
-		int showInterstitialAd = PlayerPrefs.GetInt ("ShowInterstitialAd", 0);
+		// The saved ShowInterstitialAd flag is reset to 0, and the interstitial is shown every time.
 		PlayerPrefs.SetInt ("ShowInterstitialAd", 0);
 		AdMob.showInterstitial ();
 		IsGameOver=true;
