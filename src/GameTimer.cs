@@ -37,7 +37,7 @@ public class GameTimer : MonoBehaviour {
 			} 
 
 			// Floors both parts, so 125.7 seconds shows as 02:05.
-			var minutes = Mathf.Floor(RemainingTimeInSeconds / 60); //Divide the guiTime by sixty to get the minutes.
+			var minutes = Mathf.Floor(RemainingTimeInSeconds / 60); //Divide the remaining time by sixty to get the minutes.
 			var seconds = Mathf.Floor(RemainingTimeInSeconds % 60);//Use the remainder for the seconds.
 
 			TimerText.text =  minutes.ToString("00")+":"+seconds.ToString("00");
